@@ -142,7 +142,7 @@ namespace GTA
         public void ApplyForce(Vector3 force) => Position += force;
 
         public override string ToString() => $"{GetType().Name} {id} [model {Model} at {Position}" + (IsPersistent ? ", persistent" : "")
-            + (IsVisible ? "" : ", invisible") + (FreezePosition ? ", frozen" : "") + (AttachedTo == null ? "]" : $", on {AttachedTo.id} at bone {AttachedBone}]");
+            + (IsVisible ? "" : ", invisible") + (FreezePosition ? ", frozen" : "") + (AttachedTo == null ? "]" : $", attached to {AttachedTo.GetType().Name} {AttachedTo.id} at bone {AttachedBone}]");
     }
 
     public class Prop : Entity
@@ -177,9 +177,7 @@ namespace GTA
         public static List<Entity> Entities { get; } = new List<Entity>();
 
         public static Ped[] GetNearbyPeds(Ped ped, float radius)
-        {
-            return Entities.OfType<Ped>().Where(other => other != ped && Distance(other, ped) <= radius).OrderBy(other => Distance(other, ped)).ToArray();
-        }
+            => Entities.OfType<Ped>().Where(other => other != ped && Distance(other, ped) <= radius).OrderBy(other => Distance(other, ped)).ToArray();
 
         public static Prop CreateProp(Model model, Vector3 position, bool dynamic, bool placeOnGround) => new Prop { Model = model, Position = position };
 
