@@ -96,8 +96,7 @@ namespace GrabThrowPeds
 
             if (e.KeyCode == Keys.I)
             {
-                Ped p = World.CreatePed(new Model(-12678997), Game.Player.Character.Position);
-                p.MarkAsNoLongerNeeded();
+                World.CreatePed(new Model(-12678997), Game.Player.Character.Position).MarkAsNoLongerNeeded();
             }
         }
     }
